@@ -103,7 +103,7 @@ namespace Common
 				// A value that cannot be converted to the stored value's type makes Update return
 				// false.
 				try{
-					retobj = Convert.ChangeType(defaultvalue, retobj.GetType());
+					defaultvalue = Convert.ChangeType(defaultvalue, retobj.GetType());
 				}catch(Exception ){
 					return false;
 				}
